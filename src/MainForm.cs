@@ -182,11 +182,19 @@ namespace TiffPrep
 					targeted = Registry.LocalMachine.OpenSubKey("Software", true);
 				}
 				
-				acl = targeted.GetAccessControl();
-				// The Users group is given full control on the created keys, with container
-				// inheritance. This lets the app and ActiveLock write under HKLM without
-				// elevation.
-				acl.AddAccessRule(new RegistryAccessRule("Users", RegistryRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+				try
+				{
+					acl = targeted.GetAccessControl();
+					// The Users group is given full control on the created keys, with container
+					// inheritance. This lets the app and ActiveLock write under HKLM without
+					// elevation.
+					acl.AddAccessRule(new RegistryAccessRule("Users", RegistryRights.FullControl, InheritanceFlags.ContainerInherit, PropagationFlags.None, AccessControlType.Allow));
+				}
+				catch (PlatformNotSupportedException)
+				{
+					// No registry ACLs on this platform (Mono): the keys are created without one.
+					acl = null;
+				}
 				
 				targeted = targeted.CreateSubKey("RalraVio", RegistryKeyPermissionCheck.Default, acl);
 				targeted.Flush();
@@ -195,7 +203,8 @@ namespace TiffPrep
 				targeted.Flush();
 
 				targeted = targeted.CreateSubKey("ActiveLock", RegistryKeyPermissionCheck.Default, acl);
-				targeted.SetAccessControl(acl);
+				if (acl != null)
+					targeted.SetAccessControl(acl);
 				targeted.SetValue(null, "Created by installer");
 				targeted.Flush();
             }
