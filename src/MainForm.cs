@@ -1770,6 +1770,8 @@ namespace TiffPrep
 			}	
 			
 			axImageViewer1.RemoveAllTIF();
+			// Counted before the move below closes the source, which empties listFiles.
+			int docCount = listFiles.Items.Count;
 			if (this.moveWhenDone)
 			{
 				var fn = inputFilename;
@@ -1797,14 +1799,14 @@ namespace TiffPrep
 			this.Refresh();
 
 			String fileplural = " files were ";
-			if (listFiles.Items.Count == 1)
+			if (docCount == 1)
 				fileplural = " file was ";
 
 			if (rdoPDF.Checked)
                     firstOutputFile = firstOutputFile.Substring(0, firstOutputFile.Length - 3) + "pdf";
 
 			ProcessingResult pr = new ProcessingResult(
-				  "Processing complete.\n\n" + listFiles.Items.Count + fileplural +
+				  "Processing complete.\n\n" + docCount + fileplural +
 				  "created in:\n    " + destinationDir, firstOutputFile);
 			pr.ShowDialog();
 
