@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
@@ -36,7 +37,8 @@ namespace TiffPrep.Tests
 				box.Text = "inv[";
 				Ui.Call(box, "OnLeave", EventArgs.Empty);
 				ui.Click("cmdNewDocument");
-				Assert.Equal(new[] { invalid, invalid }, ui.Seen.GetRange(1, 2));
+				// The FilenameDialog closes itself with Abort in its Load: whether the helper saw it is left out.
+				Assert.Equal(new[] { invalid, invalid }, ui.Seen.Skip(1).Where(s => !s.StartsWith("Document filename:")));
 				Assert.Equal("", ui.Documents());
 				using (RegistryKey k = Registry.CurrentUser.OpenSubKey(@"Software\RalraVio\TiffPrep"))
 					Assert.Null(k.GetValue("OutputFilenamePattern"));
