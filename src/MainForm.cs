@@ -1657,6 +1657,13 @@ namespace TiffPrep
 			foreach (ListViewItem itmListItem in listFiles.Items)
 			{
 				var s = itmListItem.Text;
+				// A document whose last page was removed has no pages to write.
+				if (String.IsNullOrEmpty(itmListItem.SubItems[1].Text))
+				{
+					MessageBox.Show(this, s + " has no pages.\nPlease add pages to it or remove it.",
+					                "Empty document", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+					return;
+				}
 				if (hs.Contains(s))
 				{
 					sb.Append("\n    ");

@@ -120,6 +120,12 @@ namespace TiffPrep.Tests
 				Assert.Equal(new[] { "Add Page: Page 2 is already included in the current document", "Remove Page: Page 2 does not exist in current document" }, ui.Seen.GetRange(1, 2));
 				ui.Click("cmdNewDocument");
 				Assert.Equal("doc_001.tif:1 doc_002.tif:2", ui.Documents());
+				ui.Click("cmdBMPrev");
+				ui.Click("cmdRemovePageFromDocument");
+				ui.Click("cmdExportDocuments");
+				Assert.Equal("doc_001.tif:1 doc_002.tif: 2 32x50TL", ui.Documents() + " " + ui.Text("txtCurPage") + " " + ui.Shown());
+				Assert.Contains("Empty document: doc_002.tif has no pages.\nPlease add pages to it or remove it.", ui.Seen);
+				Assert.False(File.Exists(Path.Combine(Ui.Dir, "doc_001.tif")));
 				ui.Click("cmdRemoveDocument");
 				ui.Click("cmdRemoveDocument");
 				Assert.Equal("", ui.Documents());
