@@ -269,6 +269,8 @@ namespace TiffPrep
 			{
 				MessageBox.Show("Cannot access registry key: " + where + "\n"+re.Message, "Exception", MessageBoxButtons.OK, MessageBoxIcon.Hand);
 				Application.Exit();
+				// Application.Exit does not stop a form that is still being constructed.
+				Environment.Exit(1);
 			}
 
             loadSettings();
