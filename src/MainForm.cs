@@ -2062,6 +2062,7 @@ namespace TiffPrep
 			{
 				MessageBox.Show(this, ex.Message, "Error");
 			}
+			Proc1.Dispose();
 		}
 
 		private void OutputFormatChanged(object sender, System.EventArgs e)

@@ -94,6 +94,7 @@ namespace TiffPrep
 			{
 				MessageBox.Show(this, ex.Message, "Error");
 			}
+			proc.Dispose();
 		}
 	}
 }
